@@ -1,0 +1,59 @@
+using UnityEngine;
+
+    /// <summary>
+    /// Suspect description asset. Age has no SerializeField, so it is not stored in the asset and
+    /// is always empty after loading.
+    /// </summary>
+    [CreateAssetMenu(fileName = "NewSuspect", menuName = "Game/Suspect")]
+    public class SuspectSO : InfoSO
+    {
+        public string Age
+        {
+            get;
+            set;
+        }
+
+        [field: SerializeField]
+        public string Occupation
+        {
+            get;
+            set;
+        }
+
+        [field: SerializeField]
+        public string Personality
+        {
+            get;
+            set;
+        }
+
+        [field: SerializeField]
+        public string FavoritePizza
+        {
+            get;
+            set;
+        }
+
+        [field: SerializeField]
+        public string LeastFavoritePizza
+        {
+            get;
+            set;
+        }
+
+        [field: SerializeField]
+        [field: TextArea]
+        public string HobbiesDescription
+        {
+            get;
+            set;
+        }
+
+        [field: SerializeField]
+        [field: TextArea]
+        public string CharacteristicDescription
+        {
+            get;
+            set;
+        }
+    }

@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Records variances between the selected clue and one field of the current suspect, keeps the
+/// suspect's point total, and unlocks interrogation once the total reaches the threshold in the
+/// variances data.
+/// </summary>
+public class VarianceController : MonoBehaviour
+{
+    [Header("Popup Find Variance")] 
+    [SerializeField] private PopupFindVarianceUI popupFindVarianceUI;
+
+
+    public Action OnFindingVariance;
+    public SuspectEntry CurrentSuspect { get; set; }
+    public DossierFieldType FieldType { get; set; }
+    
+    private ClueEntry CurrentClue => GameScene.Instance.CluesController.SelectedEntry;
+    
+    private DossierController DossierController => GameScene.Instance.DossierController;
+
+    private void Start()
+    {
+        popupFindVarianceUI.OnClicked += HandleFindVarianceButtonClick;
+    }
+
+    private void OnDestroy()
+    {
+        popupFindVarianceUI.OnClicked -= HandleFindVarianceButtonClick;
+    }
+
+    public void ShowPopupFindVariance(IClickableFieldHighlight fieldButton)
+    {
+        popupFindVarianceUI.Show(fieldButton);
+    }
+    
+    private void HandleFindVarianceButtonClick()
+    {
+        OnFindingVariance?.Invoke();
+    }
+
+    public void HidePopupFindVariance()
+    {
+        popupFindVarianceUI.Hide();
+    }
+
+    public void AddVariance()
+    {
+        // If this field and clue pair is already recorded, nothing changes, not even the field
+        // status.
+        if (FindVarianceInData(CurrentSuspect, FieldType, CurrentClue.Key)) return;
+        
+        string key = $"variance_{CurrentSuspect.Key}_{FieldType}_{CurrentClue.Key}";
+        // Null when the data has no line for this suspect, field and clue. Then the points stay
+        // the same but the field is still marked below.
+        Variance variance = VarianceExist(CurrentSuspect, FieldType, CurrentClue.Key);
+
+        if (variance != null)
+        {
+            // Each field holds at most one variance. Another clue's variance on the same field is
+            // removed and its points taken off first: replacing 2 points with 3 nets +1.
+            Variance variance1 = FindVarianceInData(CurrentSuspect, FieldType);
+
+            if (variance1 != null)
+            {
+                CurrentSuspect.VariancesPoints -= variance1.Points;
+                CurrentSuspect.FoundVariances.Remove(variance1);
+            }
+            
+            CurrentSuspect.VariancesPoints += variance.Points;
+            CurrentSuspect.FoundVariances.Add(variance);
+            // Recomputed after each change, so it can also turn false when the total drops.
+            CurrentSuspect.IsInterrogationAvailable = IsCharacterInterrogationAvailable(CurrentSuspect.Key, CurrentSuspect.VariancesPoints);
+        }
+        
+        CurrentSuspect.ChangeFieldStatus(FieldType, FieldStatus.FromVariance, CurrentClue.Key);
+        GameScene.Instance.InventoryController.ShowInventoryUI(PageName.Dossier);
+    }
+    
+    public Variance VarianceExist(SuspectEntry suspectEntry, DossierFieldType fieldType, string clueKey)
+    {
+        string keyVar = $"variance_{suspectEntry.Key}_{fieldType}_{clueKey}";
+        
+        // Lines are "key;points". The key column is matched by substring and the first match wins.
+        // int.Parse throws if the points column is not an integer.
+        foreach (string line in Game.Instance.VariancesDataFile)
+        {
+            var split = line.Split(';');
+            if (split[0].Contains(keyVar))
+            {
+                return new Variance(fieldType, clueKey, int.Parse(split[1]));
+            }
+        }
+
+        return null;
+    }
+
+    private bool FindVarianceInData(SuspectEntry suspectEntry, DossierFieldType fieldType, string clueKey)
+    {
+        foreach (var variance in suspectEntry.FoundVariances)
+        {
+            if (variance.FieldType == fieldType && variance.ClueKey == clueKey)
+            {
+                return true;
+            }
+        }
+        
+        return false;
+    }
+    
+    private Variance FindVarianceInData(SuspectEntry suspectEntry, DossierFieldType fieldType)
+    {
+        foreach (var variance in suspectEntry.FoundVariances)
+        {
+            if (variance.FieldType == fieldType)
+            {
+                return variance;
+            }
+        }
+        
+        return null;
+    }
+    
+    
+    public bool IsCharacterInterrogationAvailable(string charKey, int charVariancesPoints)
+    {
+        // The threshold comes from the line whose key contains this text; its second column holds
+        // the required points.
+        string keyPoints = $"variance_{charKey}_pointsForInterrogation";
+
+        foreach (string line in Game.Instance.VariancesDataFile)
+        {
+            var split = line.Split(';');
+            if (split[0].Contains(keyPoints))
+            {
+                int maxPoints = int.Parse(split[1]);
+                // Meeting the threshold exactly is enough. A suspect with no threshold line never
+                // becomes available.
+                if (charVariancesPoints >= maxPoints)
+                {
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
+            }
+        }
+
+        return false;
+    }
+    
+    public bool HaveAllVariancesFound(string charKey, int numberVariancesFound)
+    {
+        // Counts every data line whose key contains this prefix, and returns true only on an exact
+        // match with numberVariancesFound.
+        string keyVar = $"variance_{charKey}";
+        int foundVariances = 0;
+        
+        foreach (string line in Game.Instance.VariancesDataFile)
+        {
+            var split = line.Split(';');
+            if (split[0].Contains(keyVar))
+            {
+                foundVariances++;
+            }
+        }
+
+        if (numberVariancesFound == foundVariances)
+        {
+            return true;
+        }
+        else
+        {
+            return false;
+        }
+    }
+    
+    private string GetClueName(string key)
+    {
+        foreach (string line in Game.Instance.CluesDataFile)
+        {
+            var split = line.Split(';');
+            if (split[0].Contains(key + "_title_rus"))
+            {
+                return split[1].Trim();
+            }
+        }
+
+        return null;
+    }
+}
+
+/// <summary>
+/// A found variance: the field, the clue that contradicts it, and its point value.
+/// </summary>
+[Serializable]
+public class Variance
+{
+    public DossierFieldType FieldType;
+    public string ClueKey;
+    public int Points;
+
+    public Variance(DossierFieldType fieldType, string clueKey, int points)
+    {
+        FieldType = fieldType;
+        ClueKey = clueKey;
+        Points = points;
+    }
+}
