@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using Game.Scripts.Services.AudioService;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,0 +1,5 @@
+public interface IPageController
+{
+    void ShowUI();
+    void HideUI();
+}
