@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -101,7 +102,7 @@ public class Player
             {
                 if (text.enabled && !string.IsNullOrWhiteSpace(text.text))
                 {
-                    line.Append(": ").Append(text.text.Replace("\n", "").Trim());
+                    line.Append(": ").Append(Regex.Replace(text.text, @"\s+", " ").Trim());
                     if ((text.fontStyle & FontStyles.Bold) != 0)
                     {
                         line.Append(" (bold)");

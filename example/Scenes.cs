@@ -401,7 +401,7 @@ public static class Scenes
         findVariance = popupGo.AddComponent<PopupFindVarianceUI>();
         RectTransform container = (RectTransform)Node("Container", popupGo.transform).transform;
         Press("FindVariance", container, findVariance.OnClick, "Найти несоответствие");
-        findVariance.Set("mainContainer", container).Set("rectTransform", popupGo.transform).Set("parent", t);
+        findVariance.Set("mainContainer", container).Set("rectTransform", popupGo.transform).Set("parent", popupGo.transform);
 
         return ui.Set("selectedSuspectImage", portrait).Set("suspectNameAndAge", nameAndAge)
             .Set("suspectLikePizza", Field("LikePizza", fields, DossierFieldType.LikePizza))

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -21,10 +22,16 @@ public abstract class GameTest : IDisposable
 
     protected static GameState State => Game.Instance.GameState;
 
-    protected Player Start(string location = "Pizzeria")
+    protected static GameScene Scene => GameScene.Instance;
+
+    protected static string Screen => Player.Screen();
+
+    /// <summary>
+    /// Starts the player, as a restart does: the world is new, PlayerPrefs stay.
+    /// </summary>
+    protected void Start(string location = "Pizzeria")
     {
         Player = Player.Start(location);
-        return Player;
     }
 
     /// <summary>
@@ -33,17 +40,37 @@ public abstract class GameTest : IDisposable
     protected string Play(string gestures)
     {
         string output = "";
-        foreach (string line in gestures.Split('\n'))
+        foreach (string line in gestures.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0))
         {
-            if (line.Trim().Length > 0)
-            {
-                output += Player.Do(line.Trim()) + "\n";
-            }
+            output += Player.Do(line) + "\n";
         }
         return output;
     }
 
-    protected static string Screen => Player.Screen();
+    /// <summary>
+    /// Lets the shown line type out, then clicks the dialogue area, as many times as asked.
+    /// </summary>
+    protected void Advance(int times = 1, string area = "DialoguePanel")
+    {
+        for (int i = 0; i < times; i++)
+        {
+            Play($"wait 1\nclick {area}");
+        }
+        Play("wait 1");
+    }
+
+    /// <summary>
+    /// Anna's first talk up to her answers.
+    /// </summary>
+    protected void TalkToAnnaUntilAnswers()
+    {
+        Play("click anna");
+        Advance(3);
+    }
+
+    protected static SuspectEntry Suspect(string key) => Game.FindSuspectEntry(key);
+
+    protected static bool Shows(string text) => Screen.Split('\n').Any(line => line.Contains(text));
 
     public void Dispose()
     {
