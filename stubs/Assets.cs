@@ -34,7 +34,6 @@ namespace UnityEngine
     {
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
-        public Texture2D texture { get; private set; }
 
         /// <summary>
         /// The pivot is in normalized units here, as in Unity's Sprite.Create; it is kept in pixels.
@@ -44,7 +43,6 @@ namespace UnityEngine
             return new Sprite
             {
                 name = texture.name,
-                texture = texture,
                 rect = rect,
                 pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height)
             };

@@ -11,7 +11,6 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Linear,
         OutBack,
         InBack,
         OutQuad,
@@ -27,14 +26,9 @@ namespace DG.Tweening
         internal TweenCallback onComplete;
         internal bool killed;
 
-        public void Kill(bool complete = false)
+        public void Kill()
         {
             killed = true;
-            if (complete)
-            {
-                apply(1f);
-                onComplete?.Invoke();
-            }
         }
     }
 

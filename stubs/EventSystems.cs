@@ -14,12 +14,10 @@ namespace UnityEngine.EventSystems
         public enum InputButton
         {
             Left,
-            Right,
-            Middle
+            Right
         }
 
         public InputButton button { get; set; }
-        public Vector2 position { get; set; }
     }
 
     public interface IEventSystemHandler
@@ -85,8 +83,6 @@ namespace UnityEngine.EventSystems
     {
         PointerEnter,
         PointerExit,
-        PointerDown,
-        PointerUp,
         PointerClick
     }
 
@@ -174,7 +170,6 @@ namespace UnityEngine.EventSystems
             PointerEventData data = Data(PointerEventData.InputButton.Left, from);
             Bubble<IBeginDragHandler>(from, h => h.OnBeginDrag(data));
             Hover(to);
-            data.position = Input.mousePosition;
             Bubble<IDragHandler>(from, h => h.OnDrag(data));
             Bubble<IDropHandler>(to, h => h.OnDrop(data));
             Bubble<IEndDragHandler>(from, h => h.OnEndDrag(data));
@@ -186,7 +181,7 @@ namespace UnityEngine.EventSystems
             {
                 Input.mousePosition = target.transform.position;
             }
-            return new PointerEventData { button = button, position = Input.mousePosition };
+            return new PointerEventData { button = button };
         }
 
         private static List<GameObject> Ancestors(GameObject go)

@@ -29,11 +29,6 @@ namespace UnityEngine.SceneManagement
             scenes[sceneName] = build;
         }
 
-        public static bool Exists(string sceneName)
-        {
-            return scenes.ContainsKey(sceneName);
-        }
-
         public static Scene GetActiveScene()
         {
             return active;

@@ -11,9 +11,7 @@ namespace TMPro
     public enum FontStyles
     {
         Normal = 0,
-        Bold = 1,
-        Italic = 2,
-        Underline = 4
+        Bold = 1
     }
 
     public class TMP_Text : Graphic

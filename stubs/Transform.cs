@@ -25,18 +25,6 @@ namespace UnityEngine
 
         public Transform root => parent == null ? this : parent.root;
 
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
-        public void SetParent(Transform newParent)
-        {
-            SetParent(newParent, true);
-        }
-
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
             bool was = gameObject.activeInHierarchy;
