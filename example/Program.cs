@@ -1,3 +1,4 @@
+// Stand-in for the Unity player, the program's start: the scenes are built in code (Scenes.cs).
 using System;
 
 // Starts the location named on the command line, then takes one gesture a line from standard input.
