@@ -81,9 +81,8 @@ public class AskAboutClueController : MonoBehaviour
 
     private void SelectEntry(ClueEntry entry)
     {
-        // Guards against an empty grid; an entry whose Position lies outside the grid would still
-        // throw in SelectCellByEntry.
-        if (entry == null || gridSize <= 0) return;
+        // An entry whose Position lies outside the grid has no cell to select.
+        if (entry == null || entry.Position < 0 || entry.Position >= gridSize) return;
         ui.SelectCellByEntry(entry);
     }
 

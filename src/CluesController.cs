@@ -319,13 +319,11 @@ public class CluesController : MonoBehaviour, IPageController
             // Each data line is "key;text"; a line without ';' fails at parts[1].
             string[] parts = item.Split(';');
             string fileKey = parts[0];
-            // Contains rather than equality: a key that appears inside another line's key also
-            // matches, and the last match wins.
-            if (fileKey.Contains(key + "_title_rus"))
+            if (fileKey == key + "_title_rus")
             {
                 info.Title = parts[1];
             }
-            if (fileKey.Contains(key + "_description_rus"))
+            if (fileKey == key + "_description_rus")
             {
                 info.Description = parts[1];
             }

@@ -134,12 +134,13 @@ public class DialogueController : MonoBehaviour
 	/// </summary>
 	public bool ShowDialogue(string dialogueKey)
 	{
-		currentDialogueBlock = GetDialogueBlockInfoByKey(dialogueKey);
-		if (currentDialogueBlock == null)
+		DialogueBlock dialogueBlock = GetDialogueBlockInfoByKey(dialogueKey);
+		if (dialogueBlock == null)
 		{
 			return false;
 		}
 
+		currentDialogueBlock = dialogueBlock;
 		currentDialogueLineNumber = 0;
 		HandleNextDialogueLineRequested();
 		return true;
@@ -240,10 +241,12 @@ public class DialogueController : MonoBehaviour
         }
         else
 		{
-			// If the next block does not exist, ShowDialogue returns false and the dialogue stays
-			// on the last shown line; the next click then ends the speech because the block is no
-			// longer null.
-			ShowNextDialogue(currentCharacter);
+			// If the next block does not exist, the dialogue stays on the last shown line and the
+			// block is cleared, so the next click ends the speech.
+			if (!ShowNextDialogue(currentCharacter))
+			{
+				currentDialogueBlock = null;
+			}
         }
 	}
 

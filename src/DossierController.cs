@@ -215,6 +215,7 @@ public class DossierController: MonoBehaviour, IPageController
     private void HandleBookmarkSelection(int cellPos)
     {
         SuspectEntry entry = GetEntryAtPos(cellPos);
+        SelectedFieldType = DossierFieldType.Empty;
         SelectEntry(entry);
     }
 

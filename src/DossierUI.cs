@@ -265,6 +265,7 @@ public class DossierUI : MonoBehaviour, IPageUI
         }
 
         interrogationTextButton.gameObject.SetActive(false);
+        interrogationImage.SetActive(false);
     }
 
     /// <summary>

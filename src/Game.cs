@@ -107,20 +107,20 @@ public class Game : MonoBehaviour
     private void AddInitialDossierInfo()
     {
         // Each line key is expected as suspect_field_more, for example "a_name_1" gives suspect
-        // "a" and field "name"; fewer than three parts stop the whole loop, not just this line.
+        // "a" and field "name"; a line with fewer than three parts is skipped.
         foreach(string initialDossierLine in InitialDossierDataFile)
         {
             string[] lineParts = initialDossierLine.Split(';');
-            // Split always returns at least one element, so this check never stops the loop.
+            // Split always returns at least one element, so this check never skips a line.
             if(lineParts.Length < 1)
             {                                        // если строка не содержит нужных данных
-                return;
+                continue;
             }
 
             string[] keysData = lineParts[0].Split('_');
             if(keysData.Length < 3)
             {                      // если не содержит нужной информации о ключах досье
-                return;
+                continue;
             }
 
             string suspectKey = keysData[0];

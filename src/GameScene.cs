@@ -33,7 +33,8 @@ public class GameScene : MonoBehaviour
 
     public void LoadSceneAndStartInterrogation(string sceneName, string characterKey)
     {
-        StartCoroutine(LoadSceneAndBeginDialogueRoutine(sceneName, characterKey));
+        // Game survives the load, so the routine is not stopped with this scene's objects.
+        Game.Instance.StartCoroutine(LoadSceneAndBeginDialogueRoutine(sceneName, characterKey));
     }
 
     /// <summary>
@@ -51,7 +52,7 @@ public class GameScene : MonoBehaviour
 
         // If no character has the key this is null, and starting the interrogation with it fails.
         Character targetChar = FindCharacterInSceneByKey(characterKey);
-        InterrogationController.StartInterrogationWithCharacter(targetChar);
+        Instance.InterrogationController.StartInterrogationWithCharacter(targetChar);
     }
 
     public Character FindCharacterInSceneByKey(string characterKey)

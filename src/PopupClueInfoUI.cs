@@ -38,7 +38,7 @@ public class PopupClueInfoUI : MonoBehaviour, IPointerEnterHandler, IPointerExit
         // Items sit in world space, so the container is placed at the matching screen point.
         Vector3 actualPosition = Camera.main.WorldToScreenPoint(position);
         mainContainer.position = actualPosition;
-        mainContainer.rotation = Quaternion.Euler(mainContainer.rotation.x, mainContainer.rotation.y, 0);
+        mainContainer.rotation = Quaternion.Euler(mainContainer.eulerAngles.x, mainContainer.eulerAngles.y, 0);
         
         mainContainer.gameObject.SetActive(true);
     }

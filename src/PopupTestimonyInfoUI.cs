@@ -37,9 +37,8 @@ public class PopupTestimonyInfoUI : MonoBehaviour
         yield return null;
         mainContainer.SetParent(entryRect, false);
         mainContainer.anchoredPosition = Vector2.zero + offset;
-        // Only the z rotation is reset. The x and y passed in are quaternion components, not Euler
-        // angles.
-        mainContainer.rotation = Quaternion.Euler(mainContainer.rotation.x, mainContainer.rotation.y, 0f);
+        // Only the z rotation is reset.
+        mainContainer.rotation = Quaternion.Euler(mainContainer.eulerAngles.x, mainContainer.eulerAngles.y, 0f);
         if (!setNewParent)
         {
             mainContainer.SetParent(parent, true);

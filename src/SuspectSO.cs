@@ -1,12 +1,12 @@
 using UnityEngine;
 
     /// <summary>
-    /// Suspect description asset. Age has no SerializeField, so it is not stored in the asset and
-    /// is always empty after loading.
+    /// Suspect description asset.
     /// </summary>
     [CreateAssetMenu(fileName = "NewSuspect", menuName = "Game/Suspect")]
     public class SuspectSO : InfoSO
     {
+        [field: SerializeField]
         public string Age
         {
             get;

@@ -63,7 +63,7 @@ public class TestimonyUI : MonoBehaviour, IClickableFieldHighlight
     
     /// <summary>
     /// True only while the testimony text is shown. It gates the text highlight so that highlight
-    /// is never toggled over an icon or an empty state.
+    /// is never shown over an icon or an empty state.
     /// </summary>
     private bool isTextVisible;
 
@@ -186,10 +186,8 @@ public class TestimonyUI : MonoBehaviour, IClickableFieldHighlight
 
     public void HideHighlight()
     {
-        if (isTextVisible)
-        {
-            textHighlightImage.enabled = false;
-        }
+        // Hidden in every view, so a highlight left from the text view does not come back with it.
+        textHighlightImage.enabled = false;
         
         paperImage.sprite = defaultPaperSprite;
     }

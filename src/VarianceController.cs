@@ -155,15 +155,15 @@ public class VarianceController : MonoBehaviour
     
     public bool HaveAllVariancesFound(string charKey, int numberVariancesFound)
     {
-        // Counts every data line whose key contains this prefix, and returns true only on an exact
-        // match with numberVariancesFound.
+        // Counts every data line whose key contains this prefix, except the interrogation threshold
+        // line, and returns true only on an exact match with numberVariancesFound.
         string keyVar = $"variance_{charKey}";
         int foundVariances = 0;
         
         foreach (string line in Game.Instance.VariancesDataFile)
         {
             var split = line.Split(';');
-            if (split[0].Contains(keyVar))
+            if (split[0].Contains(keyVar) && !split[0].Contains("_pointsForInterrogation"))
             {
                 foundVariances++;
             }
@@ -184,7 +184,7 @@ public class VarianceController : MonoBehaviour
         foreach (string line in Game.Instance.CluesDataFile)
         {
             var split = line.Split(';');
-            if (split[0].Contains(key + "_title_rus"))
+            if (split[0] == key + "_title_rus")
             {
                 return split[1].Trim();
             }

@@ -17,6 +17,8 @@ namespace UnityEngine
 
         public Quaternion rotation { get; set; } = Quaternion.identity;
 
+        public Vector3 eulerAngles => new Vector3(rotation.x, rotation.y, rotation.z);
+
         public Vector3 position
         {
             get { return parent == null ? localPosition : parent.position + localPosition; }

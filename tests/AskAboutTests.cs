@@ -37,6 +37,19 @@ public class AskAboutTests : GameTest
     }
 
     [Fact]
+    public void AClueBeyondTheGridOpensTheScreenWithNothingSelected()
+    {
+        Start();
+        State.CluesData.Add(new ClueEntry(15, "knife"));
+        TalkToAnnaUntilAnswers();
+
+        Play("click AskAboutClue\nwait 0.1");
+
+        Assert.DoesNotContain(Debug.Messages, message => message.StartsWith("[Exception]"));
+        Assert.True(Shows("AskClueClose"));
+    }
+
+    [Fact]
     public void AskingAboutASuspectRecordsItAndPlaysTheStatement()
     {
         Start();

@@ -102,4 +102,17 @@ public class DialogueTests : GameTest
         Assert.False(IsOpen);
         Assert.True(Shows("anna [anna_idle]"));
     }
+
+    [Fact]
+    public void AnAnswerLeadingToAMissingBlockLeavesTheAnswersToPick()
+    {
+        Start();
+        int row = Array.IndexOf(Game.DialoguesDataFile, "anna_dialogueBlock_1_answer_0_nextDialogueBlock;2");
+        Game.DialoguesDataFile[row] = "anna_dialogueBlock_1_answer_0_nextDialogueBlock;9";
+        TalkToAnnaUntilAnswers();
+
+        Play("click Answer0\nwait 0.1\nclick Answer1\nwait 1");
+
+        Assert.True(Shows("Line: У двери я нашла вот этот чек. Возьмите."));
+    }
 }

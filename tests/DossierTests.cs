@@ -112,7 +112,25 @@ public class DossierTests : GameTest
     }
 
     [Fact]
-    public void TheInterrogationOpensFromTheThresholdOn()
+    public void AFieldOpenedOnOneSuspectOpensAgainOnTheNext()
+    {
+        Start();
+        TalkToAnnaUntilAnswers();
+        Play("click Answer0");
+        Advance();
+        Play("click DialogueClose");
+        Scene.CluesController.AddClue("photo");
+
+        Play("click DossierBookmark\nwait 0.1\nclick SuspectBookmark0\nrclick Occupation\nwait 0.1");
+        Play("click SuspectBookmark1\nrclick Occupation\nwait 0.1\nclick FindVariance\nwait 0.5");
+        Play("click CluesGrid/Cell[0]\nwait 0.1\nclick ClueSelect\nwait 0.5");
+
+        Assert.Equal("photo", Suspect("anna").Occupation.ClueKey);
+        Assert.Equal(FieldStatus.Initial, Suspect("boris").Occupation.Status);
+    }
+
+    [Fact]
+    public void TheInterrogationOpensFromTheThresholdOnWhichIsNoVariance()
     {
         Start();
         VarianceController variances = Scene.VarianceController;
@@ -121,5 +139,6 @@ public class DossierTests : GameTest
         Assert.True(variances.IsCharacterInterrogationAvailable("boris", 3));
         Assert.True(variances.IsCharacterInterrogationAvailable("boris", 4));
         Assert.False(variances.IsCharacterInterrogationAvailable("anna", 10));
+        Assert.True(variances.HaveAllVariancesFound("boris", 3));
     }
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -19,6 +20,25 @@ public class StartTests : GameTest
         Assert.Equal("boris", Assert.Single(State.DossierData).Key);
         Assert.Equal("cursor", Cursor.texture.name);
         Assert.Equal(new Vector2(24, 3), Cursor.hotspot);
+    }
+
+    [Fact]
+    public void AHeaderOrBlankLineInTheInitialDossierIsSkipped()
+    {
+        string table = Path.Combine(Resources.Folder, "Data", "InitialDossier.csv");
+        string original = File.ReadAllText(table);
+        try
+        {
+            File.WriteAllText(table, "key;value\n\n" + original);
+            Start();
+        }
+        finally
+        {
+            File.WriteAllText(table, original);
+        }
+
+        Assert.Equal("boris", Assert.Single(State.DossierData).Key);
+        Assert.Equal(FieldStatus.Initial, Suspect("boris").Testimonies[0].Status);
     }
 
     [Fact]
