@@ -221,8 +221,8 @@ public class AskAboutSuspectController : MonoBehaviour
     private void HandlePopupSelectClueButtonClick()
     {
         bool isExist = false;
-        var suspecAskedList = Game.Instance.GameState.SuspectsAsked;
-        foreach (var suspectAsked in suspecAskedList)
+        var suspectAskedList = Game.Instance.GameState.SuspectsAsked;
+        foreach (var suspectAsked in suspectAskedList)
         {
             if (suspectAsked.CharacterKey == currentCharacter.Key 
                 && suspectAsked.SuspectKey == SelectedEntry.Key)

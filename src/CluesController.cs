@@ -127,12 +127,12 @@ public class CluesController : MonoBehaviour, IPageController
         ClueEntry firstEntry = null;
         // Starts at gridSize so only entries on a valid cell can be picked; returns null if there
         // are none.
-        int currnetPosition = gridSize;
+        int currentPosition = gridSize;
         foreach (var entry in data)
         {
-            if (entry.Position < currnetPosition)
+            if (entry.Position < currentPosition)
             {
-                currnetPosition = entry.Position;
+                currentPosition = entry.Position;
                 firstEntry = entry;
             }
         }
@@ -142,12 +142,12 @@ public class CluesController : MonoBehaviour, IPageController
     public ClueEntry GetLastEntryByPos()
     {
         ClueEntry lastEntry = null;
-        int currnetPosition = -1;
+        int currentPosition = -1;
         foreach (var entry in data)
         {
-            if (entry.Position > currnetPosition)
+            if (entry.Position > currentPosition)
             {
-                currnetPosition = entry.Position;
+                currentPosition = entry.Position;
                 lastEntry = entry;
             }
         }

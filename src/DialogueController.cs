@@ -428,9 +428,9 @@ public class DialogueController : MonoBehaviour
 	{
 		if (suspectEntry == null) return;
 
-		DossierFieldType fieldTybe = Game.Instance.GetDossierFieldType(field);
+		DossierFieldType fieldType = Game.Instance.GetDossierFieldType(field);
 
-		suspectEntry.ChangeFieldStatus(fieldTybe, FieldStatus.FromDialogue, null);
+		suspectEntry.ChangeFieldStatus(fieldType, FieldStatus.FromDialogue, null);
 	}
 
     //==========================================================================

@@ -232,7 +232,7 @@ public class DossierController: MonoBehaviour, IPageController
 
         // Hobbies, Characteristic and Testimonies are indexed directly, which relies on the list
         // sizes set in the SuspectEntry constructor (3, 3 and 7).
-        bool isFinded = fieldButton.FieldType switch
+        bool isFilled = fieldButton.FieldType switch
         {
             DossierFieldType.LikePizza => SelectedEntry.LikePizza.Status != FieldStatus.Empty,
             DossierFieldType.DislikePizza => SelectedEntry.DislikePizza.Status != FieldStatus.Empty,
@@ -254,7 +254,7 @@ public class DossierController: MonoBehaviour, IPageController
             _ => false
         };
 
-        if (!isFinded) return;
+        if (!isFilled) return;
         
         SelectedFieldType = fieldButton.FieldType;
         // The variance controller must receive the suspect and the field before the popup opens,

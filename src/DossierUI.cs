@@ -75,9 +75,9 @@ public class DossierUI : MonoBehaviour, IPageUI
         {
             hobby.textButton.OnRightMouseBtnClicked += HandleTextRightClickSelection;
         }
-        foreach (var characterictic in suspectCharacteristic)
+        foreach (var characteristic in suspectCharacteristic)
         {
-            characterictic.textButton.OnRightMouseBtnClicked += HandleTextRightClickSelection;
+            characteristic.textButton.OnRightMouseBtnClicked += HandleTextRightClickSelection;
         }
 
         // Each testimony slot gets its index and dossier field type again on every enable. A null
@@ -109,9 +109,9 @@ public class DossierUI : MonoBehaviour, IPageUI
         {
             hobby.textButton.OnRightMouseBtnClicked -= HandleTextRightClickSelection;
         }
-        foreach (var characterictic in suspectCharacteristic)
+        foreach (var characteristic in suspectCharacteristic)
         {
-            characterictic.textButton.OnRightMouseBtnClicked -= HandleTextRightClickSelection;
+            characteristic.textButton.OnRightMouseBtnClicked -= HandleTextRightClickSelection;
         }
         // Only the click handler is removed here; Index and FieldType stay as set until the next
         // enable.
@@ -259,9 +259,9 @@ public class DossierUI : MonoBehaviour, IPageUI
         {
             hobby.textButton.Tmp.text = "";
         }
-        foreach (var characterictic in suspectCharacteristic)
+        foreach (var characteristic in suspectCharacteristic)
         {
-            characterictic.textButton.Tmp.text = "";
+            characteristic.textButton.Tmp.text = "";
         }
 
         interrogationTextButton.gameObject.SetActive(false);
