@@ -54,7 +54,7 @@ public class AskAboutSuspectController : MonoBehaviour
         ui.InitializePageUI(gridSize);
         
         ui.OnCellSelected += HandleCellSelection;
-        ui.OnPopupSelectButtonClicked += HandlePopupSelectClueButtonClick;
+        ui.OnPopupSelectButtonClicked += HandlePopupSelectSuspectButtonClick;
         ui.OnClosingButtonClicked += HideUI;
 
         ui.HideSelectCellPopup();
@@ -63,7 +63,7 @@ public class AskAboutSuspectController : MonoBehaviour
     private void CleanupUI()
     {
         ui.OnCellSelected -= HandleCellSelection;
-        ui.OnPopupSelectButtonClicked -= HandlePopupSelectClueButtonClick;
+        ui.OnPopupSelectButtonClicked -= HandlePopupSelectSuspectButtonClick;
         ui.OnClosingButtonClicked -= HideUI;
     }
 
@@ -173,7 +173,7 @@ public class AskAboutSuspectController : MonoBehaviour
         SuspectEntry entry = GetEntryAtPos(cellPos);
         if (entry == null) return;
         SelectedEntry = entry;
-        ShowPopupSelectClue(cellPos);
+        ShowPopupSelectSuspect(cellPos);
     }
 
 #endregion
@@ -187,7 +187,7 @@ public class AskAboutSuspectController : MonoBehaviour
         return res; // khi null -> UI tự ResetData()
     }
 
-    private void ShowPopupSelectClue(int cellPos)
+    private void ShowPopupSelectSuspect(int cellPos)
     {
         var cell = ui.GetCellByPos(cellPos);
         ui.ShowSelectButtonPopup(cell);
@@ -218,7 +218,7 @@ public class AskAboutSuspectController : MonoBehaviour
     /// Same check as IsSuspectAsked done inline; the pair is stored once but the dialogue runs on
     /// every confirm.
     /// </summary>
-    private void HandlePopupSelectClueButtonClick()
+    private void HandlePopupSelectSuspectButtonClick()
     {
         bool isExist = false;
         var suspectAskedList = Game.Instance.GameState.SuspectsAsked;

@@ -231,11 +231,11 @@ public class CluesController : MonoBehaviour, IPageController
         {
             positions.Add(item.Position);
         }
-        for (int item = 0; item < gridSize; item++)
+        for (int position = 0; position < gridSize; position++)
         {
-            if (!positions.Contains(item))
+            if (!positions.Contains(position))
             {
-                return item;
+                return position;
             }
         }
         //Ошибка, нет свободных клеток

@@ -130,12 +130,12 @@ public class CluesUI : MonoBehaviour, IPageUI
         if (entry.Position >= uiCells.Count || entry.Position < 0)
             return;
 
-        var next = CluesController.GetClueInfo(entry.Key);
+        var info = CluesController.GetClueInfo(entry.Key);
         // A clue without a small sprite is shown as an empty cell, which also makes it unclickable
         // and undraggable.
-        if (next.SmallSprite != null)
+        if (info.SmallSprite != null)
         {
-            uiCells[entry.Position].SetData(next.SmallSprite);
+            uiCells[entry.Position].SetData(info.SmallSprite);
         }
         else
         {

@@ -299,11 +299,11 @@ public class DossierController: MonoBehaviour, IPageController
     {
         foreach (string line in Game.Instance.DossierDataFile)
         {
-            string[] data = line.Split(';');
-            if (data[0].Contains(string.Format("{0}_{1}_rus",
+            string[] parts = line.Split(';');
+            if (parts[0].Contains(string.Format("{0}_{1}_rus",
                     key, DossierFieldType.Name)))
             {
-                return data[1].Trim();
+                return parts[1].Trim();
             }
         }
         return null;
@@ -370,100 +370,100 @@ public class DossierController: MonoBehaviour, IPageController
 
         for (int i = 0; i < suspectEntry.Hobbies.Count; i++)
         {
-            SuspectInfo.FieldInfo data = new SuspectInfo.FieldInfo();
-            data.text = suspectEntry.Hobbies[i].Text;
+            SuspectInfo.FieldInfo fieldInfo = new SuspectInfo.FieldInfo();
+            fieldInfo.text = suspectEntry.Hobbies[i].Text;
             if (suspectEntry.Hobbies[i].Status != FieldStatus.FromVariance)
             {
-                data.clueIcon = null;
+                fieldInfo.clueIcon = null;
             }
             else
             {
-                data.clueIcon = Resources.Load<Sprite>("CluesIcons/" +
+                fieldInfo.clueIcon = Resources.Load<Sprite>("CluesIcons/" +
                     suspectEntry.Hobbies[i].ClueKey + "_mini");
             }
 
-            suspectInfo.Hobbies.Add(data);
+            suspectInfo.Hobbies.Add(fieldInfo);
         }
 
         for (int i = 0; i < suspectEntry.Characteristic.Count; i++)
         {
-            SuspectInfo.FieldInfo data = new SuspectInfo.FieldInfo();
-            data.text = suspectEntry.Characteristic[i].Text;
+            SuspectInfo.FieldInfo fieldInfo = new SuspectInfo.FieldInfo();
+            fieldInfo.text = suspectEntry.Characteristic[i].Text;
             if (suspectEntry.Characteristic[i].Status != FieldStatus.FromVariance)
             {
-                data.clueIcon = null;
+                fieldInfo.clueIcon = null;
             }
             else
             {
-                data.clueIcon = Resources.Load<Sprite>("CluesIcons/" +
+                fieldInfo.clueIcon = Resources.Load<Sprite>("CluesIcons/" +
                     suspectEntry.Characteristic[i].ClueKey + "_mini");
             }
 
-            suspectInfo.Characteristic.Add(data);
+            suspectInfo.Characteristic.Add(fieldInfo);
         }
 
         for (int i = 0; i < suspectEntry.Testimonies.Count; i++)
         {
-            SuspectInfo.TestimonyInfo data = new SuspectInfo.TestimonyInfo();
-            data.testimonyIcon = null;
-            data.fieldStatus = suspectEntry.Testimonies[i].Status;
+            SuspectInfo.TestimonyInfo testimonyInfo = new SuspectInfo.TestimonyInfo();
+            testimonyInfo.testimonyIcon = null;
+            testimonyInfo.fieldStatus = suspectEntry.Testimonies[i].Status;
 
             // Empty testimonies carry no icon or text. FromVariance and FromInterrogation
             // testimonies also show the clue that filled them in.
             switch (suspectEntry.Testimonies[i].Status)
             {
                 case FieldStatus.Empty:
-                    data.testimonyIcon = null;
-                    data.text = null;
-                    data.clueIcon = null;
+                    testimonyInfo.testimonyIcon = null;
+                    testimonyInfo.text = null;
+                    testimonyInfo.clueIcon = null;
                     break;
                 case FieldStatus.Initial:
                     string iconNameT1 = GetTestimonyIconName(
                         suspectEntry.Key, i);
 
-                    data.testimonyIcon = Resources.Load<Sprite>("TestimonyIcons/" +
+                    testimonyInfo.testimonyIcon = Resources.Load<Sprite>("TestimonyIcons/" +
                         iconNameT1);
 
-                    data.text = suspectEntry.Testimonies[i].Text;
-                    data.clueIcon = null;
+                    testimonyInfo.text = suspectEntry.Testimonies[i].Text;
+                    testimonyInfo.clueIcon = null;
                     break;
 
                 case FieldStatus.FromDialogue:
                     string iconNameT2 = GetTestimonyIconName(
                         suspectEntry.Key, i);
 
-                    data.testimonyIcon = Resources.Load<Sprite>("TestimonyIcons/" +
+                    testimonyInfo.testimonyIcon = Resources.Load<Sprite>("TestimonyIcons/" +
                         iconNameT2);
 
-                    data.text = suspectEntry.Testimonies[i].Text;
-                    data.clueIcon = null;
+                    testimonyInfo.text = suspectEntry.Testimonies[i].Text;
+                    testimonyInfo.clueIcon = null;
                     break;
                 case FieldStatus.FromVariance:
                     string iconNameT3 = GetTestimonyIconName(
                         suspectEntry.Key, i);
 
-                    data.testimonyIcon = Resources.Load<Sprite>("TestimonyIcons/" +
+                    testimonyInfo.testimonyIcon = Resources.Load<Sprite>("TestimonyIcons/" +
                         iconNameT3);
 
-                    data.text = suspectEntry.Testimonies[i].Text;
+                    testimonyInfo.text = suspectEntry.Testimonies[i].Text;
 
-                    data.clueIcon = Resources.Load<Sprite>("CluesIcons/" +
+                    testimonyInfo.clueIcon = Resources.Load<Sprite>("CluesIcons/" +
                         suspectEntry.Testimonies[i].ClueKey + "_mini");
                     break;
 
                 case FieldStatus.FromInterrogation:
                     string iconNameT4 = GetTestimonyIconName(
                         suspectEntry.Key, i);
-                    data.testimonyIcon = Resources.Load<Sprite>("TestimonyIcons/" +
+                    testimonyInfo.testimonyIcon = Resources.Load<Sprite>("TestimonyIcons/" +
                         iconNameT4);
 
-                    data.text = suspectEntry.Testimonies[i].Text;
-                    data.clueIcon = Resources.Load<Sprite>("CluesIcons/" +
+                    testimonyInfo.text = suspectEntry.Testimonies[i].Text;
+                    testimonyInfo.clueIcon = Resources.Load<Sprite>("CluesIcons/" +
                         suspectEntry.Testimonies[i].ClueKey + "_mini");
                     break;
             }
 
-            suspectInfo.Testimonies.Add(data);
+            suspectInfo.Testimonies.Add(testimonyInfo);
         }
 
         suspectInfo.IsInterrogationAvailable = suspectEntry.IsInterrogationAvailable;
@@ -486,15 +486,15 @@ public class DossierController: MonoBehaviour, IPageController
     private string GetTestimonyIconName(string suspectKey, int numberTestimony)
     {
         // если свидетельство, получаем имя иконки
-        string TestimonyIconNameId = string.Format("{0}_{1}_iconName",
+        string testimonyIconNameId = string.Format("{0}_{1}_iconName",
             suspectKey, GetTestimonyKey(numberTestimony));
 
         foreach (string line in Game.Instance.DossierDataFile)
         {
-            string[] data = line.Split(';');
-            if (data[0].Contains(TestimonyIconNameId))
+            string[] parts = line.Split(';');
+            if (parts[0].Contains(testimonyIconNameId))
             {
-                return data[1].Trim();
+                return parts[1].Trim();
             }
         }
         return null;
@@ -511,10 +511,10 @@ public class DossierController: MonoBehaviour, IPageController
     {
         foreach (string line in Game.Instance.DossierDataFile)
         {
-            string[] data = line.Split(';');
-            if (data[0].Contains(key))
+            string[] parts = line.Split(';');
+            if (parts[0].Contains(key))
             {
-                return data[1];
+                return parts[1];
             }
         }
         return null;

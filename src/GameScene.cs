@@ -34,14 +34,14 @@ public class GameScene : MonoBehaviour
     public void LoadSceneAndStartInterrogation(string sceneName, string characterKey)
     {
         // Game survives the load, so the routine is not stopped with this scene's objects.
-        Game.Instance.StartCoroutine(LoadSceneAndBeginDialogueRoutine(sceneName, characterKey));
+        Game.Instance.StartCoroutine(LoadSceneAndStartInterrogationRoutine(sceneName, characterKey));
     }
 
     /// <summary>
     /// Finding the character must wait for the new scene; the extra frame lets its objects run
     /// their initialization first.
     /// </summary>
-    private IEnumerator LoadSceneAndBeginDialogueRoutine(string sceneName, string characterKey)
+    private IEnumerator LoadSceneAndStartInterrogationRoutine(string sceneName, string characterKey)
     {
         AsyncOperation loadOp = SceneManager.LoadSceneAsync(sceneName);
 

@@ -155,7 +155,7 @@ public class InterrogationController : MonoBehaviour
     private void ShowNextDialogueLine()
     {
         DialogueBlockLine currentLine = currentDialogueBlock.DialogueBlockLines[currentDialogueLineNumber];
-        Sprite characterSprite;
+        Sprite speakerSprite;
 
         // Добавляем реплику в протокол
         if (currentDialogueBlock.NotRecordProtocol == false)
@@ -169,16 +169,16 @@ public class InterrogationController : MonoBehaviour
 
         if (currentLine.CharacterKey == "Player")
         {
-            characterSprite = playerSprite;
+            speakerSprite = playerSprite;
         }
         else
         {
-            characterSprite = this.characterSprite;
+            speakerSprite = characterSprite;
         }
 
         ui.HideButtons();
         ui.ShowDialoguePanel();
-        ui.ShowNextLine(characterSprite, currentLine.CharacterName, currentLine.Text);
+        ui.ShowNextLine(speakerSprite, currentLine.CharacterName, currentLine.Text);
 
         currentDialogueLineNumber++;
     }

@@ -62,12 +62,12 @@ public class VarianceController : MonoBehaviour
         {
             // Each field holds at most one variance. Another clue's variance on the same field is
             // removed and its points taken off first: replacing 2 points with 3 nets +1.
-            Variance variance1 = FindVarianceInData(CurrentSuspect, FieldType);
+            Variance replacedVariance = FindVarianceInData(CurrentSuspect, FieldType);
 
-            if (variance1 != null)
+            if (replacedVariance != null)
             {
-                CurrentSuspect.VariancesPoints -= variance1.Points;
-                CurrentSuspect.FoundVariances.Remove(variance1);
+                CurrentSuspect.VariancesPoints -= replacedVariance.Points;
+                CurrentSuspect.FoundVariances.Remove(replacedVariance);
             }
             
             CurrentSuspect.VariancesPoints += variance.Points;
@@ -136,10 +136,10 @@ public class VarianceController : MonoBehaviour
             var split = line.Split(';');
             if (split[0].Contains(keyPoints))
             {
-                int maxPoints = int.Parse(split[1]);
+                int requiredPoints = int.Parse(split[1]);
                 // Meeting the threshold exactly is enough. A suspect with no threshold line never
                 // becomes available.
-                if (charVariancesPoints >= maxPoints)
+                if (charVariancesPoints >= requiredPoints)
                 {
                     return true;
                 }
@@ -158,18 +158,18 @@ public class VarianceController : MonoBehaviour
         // Counts every data line whose key contains this prefix, except the interrogation threshold
         // line, and returns true only on an exact match with numberVariancesFound.
         string keyVar = $"variance_{charKey}";
-        int foundVariances = 0;
+        int variancesInData = 0;
         
         foreach (string line in Game.Instance.VariancesDataFile)
         {
             var split = line.Split(';');
             if (split[0].Contains(keyVar) && !split[0].Contains("_pointsForInterrogation"))
             {
-                foundVariances++;
+                variancesInData++;
             }
         }
 
-        if (numberVariancesFound == foundVariances)
+        if (numberVariancesFound == variancesInData)
         {
             return true;
         }
