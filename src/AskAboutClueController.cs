@@ -186,9 +186,8 @@ public class AskAboutClueController : MonoBehaviour
 
     public Sprite GetSprite(string key)
     {
-        var res = Resources.Load<Sprite>("CluesIcons/" + key);
         // A clue with no icon under Resources/CluesIcons gets a blank cell rather than an error.
-        return res; // khi null -> UI tự ResetData()
+        return Resources.Load<Sprite>("CluesIcons/" + key);
     }
 
     private void ShowPopupSelectClue(int cellPos)

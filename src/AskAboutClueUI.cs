@@ -185,7 +185,6 @@ public class AskAboutClueUI : MonoBehaviour
     public void ShowSelectButtonPopup(AskAboutCellUI selectedCell)
     {
         RectTransform targetCell = selectedCell.GetComponent<RectTransform>();
-        RectTransform panelRect = gameObject.GetComponent<RectTransform>();
 
         // The popup is anchored to the clicked cell's RectTransform.
         popupSelectButtonUI.Show(targetCell);

@@ -182,9 +182,8 @@ public class AskAboutSuspectController : MonoBehaviour
 
     public Sprite GetSprite(string key)
     {
-        var res = Resources.Load<Sprite>("AskSuspectIcons/" + key);
         // A suspect with no icon under Resources/AskSuspectIcons leaves its cell blank.
-        return res; // khi null -> UI tự ResetData()
+        return Resources.Load<Sprite>("AskSuspectIcons/" + key);
     }
 
     private void ShowPopupSelectSuspect(int cellPos)

@@ -173,7 +173,6 @@ public class AskAboutSuspectUI : MonoBehaviour
     public void ShowSelectButtonPopup(AskAboutCellUI selectedCell)
     {
         RectTransform targetCell = selectedCell.GetComponent<RectTransform>();
-        RectTransform panelRect = gameObject.GetComponent<RectTransform>();
 
         popupSelectButtonUI.Show(targetCell);
     }

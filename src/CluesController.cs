@@ -310,10 +310,8 @@ public class CluesController : MonoBehaviour, IPageController
     {
         var info = new ClueInfo();
         info.Key = key;
-        var smallSprite = Resources.Load<Sprite>("CluesIcons/" + key);
-        info.SmallSprite = smallSprite;
-        var bigSprite = Resources.Load<Sprite>("CluesDecriptionIcons/" + key);
-        info.FullSprite = bigSprite;
+        info.SmallSprite = Resources.Load<Sprite>("CluesIcons/" + key);
+        info.FullSprite = Resources.Load<Sprite>("CluesDecriptionIcons/" + key);
         foreach (string item in Game.Instance.CluesDataFile)
         {
             // Each data line is "key;text"; a line without ';' fails at parts[1].

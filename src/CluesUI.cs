@@ -279,7 +279,6 @@ public class CluesUI : MonoBehaviour, IPageUI
     public void ShowSelectButtonPopup(ClueCellUI selectedCell)
     {
         var rectTransform = selectedCell.GetComponent<RectTransform>();
-        var parentRect = gameObject.GetComponent<RectTransform>();
         popupSelectButtonUI.Show(rectTransform);
     }
 

@@ -418,32 +418,23 @@ public class DossierController: MonoBehaviour, IPageController
                     testimonyInfo.clueIcon = null;
                     break;
                 case FieldStatus.Initial:
-                    string iconNameT1 = GetTestimonyIconName(
-                        suspectEntry.Key, i);
-
                     testimonyInfo.testimonyIcon = Resources.Load<Sprite>("TestimonyIcons/" +
-                        iconNameT1);
+                        GetTestimonyIconName(suspectEntry.Key, i));
 
                     testimonyInfo.text = suspectEntry.Testimonies[i].Text;
                     testimonyInfo.clueIcon = null;
                     break;
 
                 case FieldStatus.FromDialogue:
-                    string iconNameT2 = GetTestimonyIconName(
-                        suspectEntry.Key, i);
-
                     testimonyInfo.testimonyIcon = Resources.Load<Sprite>("TestimonyIcons/" +
-                        iconNameT2);
+                        GetTestimonyIconName(suspectEntry.Key, i));
 
                     testimonyInfo.text = suspectEntry.Testimonies[i].Text;
                     testimonyInfo.clueIcon = null;
                     break;
                 case FieldStatus.FromVariance:
-                    string iconNameT3 = GetTestimonyIconName(
-                        suspectEntry.Key, i);
-
                     testimonyInfo.testimonyIcon = Resources.Load<Sprite>("TestimonyIcons/" +
-                        iconNameT3);
+                        GetTestimonyIconName(suspectEntry.Key, i));
 
                     testimonyInfo.text = suspectEntry.Testimonies[i].Text;
 
@@ -452,10 +443,8 @@ public class DossierController: MonoBehaviour, IPageController
                     break;
 
                 case FieldStatus.FromInterrogation:
-                    string iconNameT4 = GetTestimonyIconName(
-                        suspectEntry.Key, i);
                     testimonyInfo.testimonyIcon = Resources.Load<Sprite>("TestimonyIcons/" +
-                        iconNameT4);
+                        GetTestimonyIconName(suspectEntry.Key, i));
 
                     testimonyInfo.text = suspectEntry.Testimonies[i].Text;
                     testimonyInfo.clueIcon = Resources.Load<Sprite>("CluesIcons/" +

@@ -136,7 +136,6 @@ public abstract class PageUI<TEntry, TCellUI> : MonoBehaviour where TEntry : Ent
     public void ShowSelectButtonPopup(TCellUI selectedCell)
     {
         var popupRt = selectedCell.GetComponent<RectTransform>();
-        var rtParent = gameObject.GetComponent<RectTransform>();
         popupSelectButtonUI.Show(popupRt);
     }
 

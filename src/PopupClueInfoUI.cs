@@ -36,8 +36,7 @@ public class PopupClueInfoUI : MonoBehaviour, IPointerEnterHandler, IPointerExit
         StopHideCoroutine();
         mainContainer.gameObject.SetActive(false);
         // Items sit in world space, so the container is placed at the matching screen point.
-        Vector3 actualPosition = Camera.main.WorldToScreenPoint(position);
-        mainContainer.position = actualPosition;
+        mainContainer.position = Camera.main.WorldToScreenPoint(position);
         mainContainer.rotation = Quaternion.Euler(mainContainer.eulerAngles.x, mainContainer.eulerAngles.y, 0);
         
         mainContainer.gameObject.SetActive(true);

@@ -171,7 +171,7 @@ using UnityEngine;
         public Field GetFieldByType(DossierFieldType type)
         {
 
-            Field field = type switch
+            return type switch
             {
                 DossierFieldType.Name => Name,
                 DossierFieldType.Age => Age,
@@ -194,7 +194,6 @@ using UnityEngine;
                 DossierFieldType.Testimony6 => Testimonies[6],
                 _ => null
             };
-            return field;
         }
 
     }

@@ -53,7 +53,6 @@ public class VarianceController : MonoBehaviour
         // status.
         if (FindVarianceInData(CurrentSuspect, FieldType, CurrentClue.Key)) return;
         
-        string key = $"variance_{CurrentSuspect.Key}_{FieldType}_{CurrentClue.Key}";
         // Null when the data has no line for this suspect, field and clue. Then the points stay
         // the same but the field is still marked below.
         Variance variance = VarianceExist(CurrentSuspect, FieldType, CurrentClue.Key);
