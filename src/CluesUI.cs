@@ -200,7 +200,7 @@ public class CluesUI : MonoBehaviour, IPageUI
         OnStartDragging?.Invoke(index);
     }
 
-    // Create a the clue that follow the mouse
+    // Creates the clue image that follows the mouse.
     public void CreateDraggedEvidence(Sprite sprite)
     {
         mouseFollower.Toggle(true);

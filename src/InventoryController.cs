@@ -157,14 +157,14 @@ public class InventoryController : MonoBehaviour
         dossierController.HideUI();
         cluesController.ShowUI();
         // выделяем соответствующую страницу в меню закладок
-        ui.CurrentPageIndex = 0;
+        ui.CurrentPageIndex = (int) PageName.Clues;
     }
 
     public void ShowDossierUI()
     {
         cluesController.HideUI();
         dossierController.ShowUI();
-        ui.CurrentPageIndex = 1;
+        ui.CurrentPageIndex = (int) PageName.Dossier;
     }
 
     /// <summary>

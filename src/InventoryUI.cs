@@ -74,7 +74,7 @@ public class InventoryUI : MonoBehaviour
         dossierBookmark.OnClicked -= HandlePageBookmarkClick;
     }
 
-    // Event handler when the player request a new page page
+    // Event handler when the player requests the next page
     private void HandleNextPageRequest()
     {
         // Wraps past the last page back to page 0; with two pages, index 1 goes to 0.
