@@ -219,19 +219,19 @@ public class AskAboutSuspectController : MonoBehaviour
     /// </summary>
     private void HandlePopupSelectSuspectButtonClick()
     {
-        bool isExist = false;
+        bool isAsked = false;
         var suspectAskedList = Game.Instance.GameState.SuspectsAsked;
         foreach (var suspectAsked in suspectAskedList)
         {
             if (suspectAsked.CharacterKey == currentCharacter.Key 
                 && suspectAsked.SuspectKey == SelectedEntry.Key)
             {
-                isExist = true;
+                isAsked = true;
                 break;
             }
         }
         
-        if (!isExist)
+        if (!isAsked)
         {
             var suspectAsked = new SuspectAsked(currentCharacter.Key, SelectedEntry.Key);
             Game.Instance.GameState.SuspectsAsked.Add(suspectAsked);

@@ -173,10 +173,10 @@ public class InterrogationUI : MonoBehaviour
             }
             // Every word gets a trailing space, so the typed text ends with one more space than
             // the source.
-            string sentence = word + " ";
-            for (int j = 0; j < sentence.Length; j++)
+            string wordWithSpace = word + " ";
+            for (int j = 0; j < wordWithSpace.Length; j++)
             {
-                char letter = sentence[j];
+                char letter = wordWithSpace[j];
                 currentText += letter.ToString();
                 dialogueLineTextArea.text = currentText;
                 // Waits after every character, including spaces, so a 40-character line takes

@@ -55,7 +55,7 @@ public class VarianceController : MonoBehaviour
         
         // Null when the data has no line for this suspect, field and clue. Then the points stay
         // the same but the field is still marked below.
-        Variance variance = VarianceExist(CurrentSuspect, FieldType, CurrentClue.Key);
+        Variance variance = FindVarianceInDataFile(CurrentSuspect, FieldType, CurrentClue.Key);
 
         if (variance != null)
         {
@@ -79,7 +79,7 @@ public class VarianceController : MonoBehaviour
         GameScene.Instance.InventoryController.ShowInventoryUI(PageName.Dossier);
     }
     
-    public Variance VarianceExist(SuspectEntry suspectEntry, DossierFieldType fieldType, string clueKey)
+    public Variance FindVarianceInDataFile(SuspectEntry suspectEntry, DossierFieldType fieldType, string clueKey)
     {
         string keyVar = $"variance_{suspectEntry.Key}_{fieldType}_{clueKey}";
         
